@@ -1,0 +1,12 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "BlockDamageMutator", menuName = "Scriptable Objects/Mutators/BlockDamageMutator")]
+public class BlockDamageMutator : MutatorBase
+{
+    [field: SerializeField] public float BlockChance { get; set; }
+
+    public override void Apply()
+    {
+        GameManager.Instance.BlockDamageMutator = this;
+    }
+}

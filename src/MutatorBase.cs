@@ -1,0 +1,40 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Мутатор из карты улучшений: описание на карте и применение при выборе карты.
+/// Периодические эффекты идут корутиной на GameManager: урон по игроку останавливает все его корутины.
+/// </summary>
+public abstract class MutatorBase : ScriptableObject
+{
+    [field: SerializeField] public string Description { get; set; }
+
+    public abstract void Apply();
+
+    /// <summary>
+    /// Каждые interval секунд вызывает action, а если задан end, то вызывает его через duration секунд
+    /// </summary>
+    protected void Repeat(float interval, Action action, float duration = 0f, Action end = null)
+    {
+        GameManager.Instance.StartCoroutine(RepeatRoutine(interval, action, duration, end));
+    }
+
+    private IEnumerator RepeatRoutine(float interval, Action action, float duration, Action end)
+    {
+        while (true)
+        {
+            yield return new WaitForSeconds(interval);
+            if (!Player.Instance)
+                continue;
+
+            action();
+            if (end == null)
+                continue;
+
+            yield return new WaitForSeconds(duration);
+            if (Player.Instance)
+                end();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+/// <summary>
+/// Типы звуков, которые проигрывает AudioManager
+/// </summary>
+public enum Sound
+{
+    PlayerShoot,
+    ShootBroken,
+    PlayerDamage,
+    PlayerDeath,
+    RobotWalk,
+    RobotDamage,
+    RobotDeath,
+    Explosion,
+    LevelUp,
+}
