@@ -71,14 +71,14 @@ public static class Scenes
         prefabs.SetActive(false);
         var playerBullet = Bullet(prefabs.transform, "PlayerBullet", 10f);
         var enemyBullet = Bullet(prefabs.transform, "EnemyBullet", 10f);
-        var substance = Pickup(prefabs.transform, "Substance", ("scoreValue", 10));
+        var substance = Pickup(prefabs.transform, "Substance", ("scoreValue", 5));
         var heal = Pickup(prefabs.transform, "HealPickup", ("healValue", 20f));
         var melee = Enemy<MeleeEnemy>(prefabs.transform, "MeleeEnemy", 30f, 10f, ("reloadTime", 1f), ("attackRange", 0.5f), ("fireRate", 1f));
         var kamikaze = Enemy<KamikazeEnemy>(prefabs.transform, "KamikazeEnemy", 20f, 25f, ("maxSpeed", 5f), ("minSpeed", 4f));
         Add<CircleCollider2D>(kamikaze.gameObject, ("radius", 0.6f), ("isTrigger", true));
         var soldier = Enemy<Soldier>(prefabs.transform, "Soldier", 40f, 10f, ("stoppingDistance", 6f), ("shootDistance", 7f), ("fireRate", 0.7f));
         Gun<EnemyWeapon>(soldier, enemyBullet, ("firePoint", Obj("FirePoint", null, 0.4f).transform));
-        var boss = Enemy<Boss>(prefabs.transform, "Boss", 400f, 20f, ("stoppingDistance", 6f), ("shootDistance", 8f), ("fireRate", 1.5f), ("visionRange", 14f));
+        var boss = Enemy<Boss>(prefabs.transform, "Boss", 400f, 20f, ("stoppingDistance", 6f), ("shootDistance", 8f), ("fireRate", 1.5f));
         boss.transform.localScale = new Vector3(2, 2, 1);
         Gun<BossWeapon>(boss, enemyBullet, ("leftFirePoint", Obj("LeftFirePoint", null, 0.4f, 0.3f).transform),
             ("rightFirePoint", Obj("RightFirePoint", null, 0.4f, -0.3f).transform));
@@ -110,8 +110,8 @@ public static class Scenes
         Add<PlayerCanvas>(playerCanvas, ("text", popup), ("damagable", playerScript), ("weapon", weapon));
 
         var level = Obj("Level");
-        var polygon = Add<PolygonCollider2D>(level, ("points", new[] { new Vector2(-24, -14), new Vector2(24, -14), new Vector2(24, 14), new Vector2(-24, 14) }));
-        foreach (var (x, y, w, h) in new[] { (-8f, 4f, 4f, 1f), (8f, -4f, 1f, 4f), (-12f, -8f, 6f, 1f), (14f, 9f, 1f, 5f) })
+        var polygon = Add<PolygonCollider2D>(level, ("points", new[] { new Vector2(-16, -10), new Vector2(16, -10), new Vector2(16, 10), new Vector2(-16, 10) }));
+        foreach (var (x, y, w, h) in new[] { (-6f, 3f, 3f, 1f), (6f, -3f, 1f, 2f), (-12f, -7f, 3f, 1f) })
         {
             var wall = Obj("Wall", level.transform, x, y, "Wall");
             Add<BoxCollider2D>(wall, ("size", new Vector2(w, h)));
@@ -214,7 +214,7 @@ public static class Scenes
     static GameObject Pickup(Transform prefabs, string name, params (string, object)[] fields)
     {
         var pickup = Obj(name, prefabs, 0, 0, "Collectable");
-        Add<Rigidbody2D>(pickup);
+        Add<Rigidbody2D>(pickup, ("linearDamping", 3f));
         Add<CircleCollider2D>(pickup, ("radius", 0.2f), ("isTrigger", true));
         Add<SpriteRenderer>(pickup, ("sprite", Sprite(name.ToLowerInvariant())));
         Add<Collectable>(pickup, fields);
@@ -230,7 +230,7 @@ public static class Scenes
         var key = name.ToLowerInvariant();
         var animator = Animator(enemy, sprite, Clip("Idle", Frames($"{key}_idle", 2)), Clip("Move", Frames($"{key}_move", 4)),
             Clip("Shoot", Frames($"{key}_shoot", 2), false), Clip("Death", Frames($"{key}_death", 4), false));
-        var script = Add<T>(enemy, ("healthPoints", health), ("invulnerabilityDuration", 0.1f), ("spriteRenderer", sprite), ("damage", damage),
+        var script = Add<T>(enemy, ("healthPoints", health), ("invulnerabilityDuration", 0.1f), ("spriteRenderer", sprite), ("damage", damage), ("visionRange", 20f),
             ("obstacleMask", (LayerMask)LayerMask.GetMask("Wall")), ("visionMask", (LayerMask)LayerMask.GetMask("Player", "Wall")),
             ("frameAnimator", animator), ("audioSource", Add<AudioSource>(enemy)));
         Set(script, fields);

@@ -1,4 +1,4 @@
-// Stand-in for Unity's 2D physics: bodies move by velocity and Force-mode AddForce (mass 1, no gravity),
+// Stand-in for Unity's 2D physics: bodies move by velocity, Force-mode AddForce and linear damping (no gravity),
 // circle and box colliders raise OnTriggerEnter2D / OnCollisionEnter2D when they begin to touch, and the
 // Raycast / overlap queries. No collision response. PolygonCollider2D gives bounds and OverlapPoint only.
 using System;
@@ -12,6 +12,7 @@ namespace UnityEngine
         public Vector2 linearVelocity;
         public bool simulated = true;
         public float mass = 1f;
+        public float linearDamping;
         internal Vector2 force;
 
         public Vector2 position { get => transform.position; set => transform.position = value; }
@@ -143,6 +144,7 @@ namespace UnityEngine
                 if (body == null || !body.simulated) continue;
                 body.linearVelocity += body.force / body.mass * dt;
                 body.force = Vector2.zero;
+                body.linearVelocity *= 1f / (1f + dt * body.linearDamping);
                 body.position += body.linearVelocity * dt;
             }
 
