@@ -20,12 +20,14 @@ public abstract class MutatorBase : ScriptableObject
         GameManager.Instance.StartCoroutine(RepeatRoutine(interval, action, duration, end));
     }
 
+    private static bool PlayerIsActive => Player.Instance && Player.Instance.gameObject.activeInHierarchy;
+
     private IEnumerator RepeatRoutine(float interval, Action action, float duration, Action end)
     {
         while (true)
         {
             yield return new WaitForSeconds(interval);
-            if (!Player.Instance)
+            if (!PlayerIsActive)
                 continue;
 
             action();
@@ -33,7 +35,7 @@ public abstract class MutatorBase : ScriptableObject
                 continue;
 
             yield return new WaitForSeconds(duration);
-            if (Player.Instance)
+            if (PlayerIsActive)
                 end();
         }
     }
