@@ -191,6 +191,13 @@ public static class Scenes
             Asset<VampirismMutator>(("Description", "Вампиризм: убийство может лечить"), ("ApplyingChance", 0.3f), ("HealValue", 5f)),
             Asset<BlockDamageMutator>(("Description", "Блок: четверть ударов не проходит"), ("BlockChance", 0.25f)),
             Asset<IncreaseDamageMutator>(("Description", "Крупный калибр: больше урон и пули"), ("CumulativeDamage", 20f), ("CumulativeBulletScale", 0.3f)),
+            Asset<DoubleShotMutator>(("Description", "Двойной выстрел")),
+            Asset<DashMutator>(("Description", "Рывок к курсору")),
+            Asset<FireRateMutator>(("Description", "Скорострельность"), ("Value", -0.05f)),
+            Asset<BulletSpeedMutator>(("Description", "Быстрые пули"), ("Value", 5f)),
+            Asset<MaxHealthMutator>(("Description", "Крепкое тело: больше здоровья"), ("Value", 150f)),
+            Asset<InvulnerabilityMutator>(("Description", "Дольше неуязвим после удара"), ("Value", 0.5f)),
+            Asset<AutoShotMutator>(("Description", "Автовыстрел по ближайшему врагу"), ("Interval", 2f), ("Radius", 8f)),
         };
         var negative = new List<MutatorBase>
         {
@@ -198,6 +205,8 @@ public static class Scenes
             Asset<StrongRecoilMutator>(("Description", "Сильная отдача"), ("Force", 150f)),
             Asset<HealthDegradationMutator>(("Description", "Распад: здоровье тает без субстанции"), ("Interval", 5f), ("Damage", 3f)),
             Asset<InvertControlsMutator>(("Description", "Путаница: управление иногда инвертируется"), ("Interval", 10f), ("Duration", 3f)),
+            Asset<WeaponJamMutator>(("Description", "Клин: оружие иногда заклинивает"), ("Interval", 8f), ("Duration", 2f)),
+            Asset<SpreadMutator>(("Description", "Кривой ствол: разброс пуль"), ("Value", 0.2f)),
         };
         return (positive, negative);
     }

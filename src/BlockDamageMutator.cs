@@ -1,5 +1,8 @@
 using UnityEngine;
 
+/// <summary>
+/// Игрок блокирует удар с шансом BlockChance
+/// </summary>
 [CreateAssetMenu(fileName = "BlockDamageMutator", menuName = "Scriptable Objects/Mutators/BlockDamageMutator")]
 public class BlockDamageMutator : MutatorBase
 {

@@ -1,5 +1,8 @@
 using UnityEngine;
 
+/// <summary>
+/// Урон пуль CumulativeDamage и прибавка к их размеру CumulativeBulletScale
+/// </summary>
 [CreateAssetMenu(fileName = "IncreaseDamageMutator", menuName = "Scriptable Objects/Mutators/IncreaseDamageMutator")]
 public class IncreaseDamageMutator : MutatorBase
 {

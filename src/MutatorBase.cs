@@ -13,6 +13,11 @@ public abstract class MutatorBase : ScriptableObject
     public abstract void Apply();
 
     /// <summary>
+    /// Оружие игрока
+    /// </summary>
+    protected static Weapon PlayerWeapon => Player.Instance.GetComponentInChildren<Weapon>();
+
+    /// <summary>
     /// Каждые interval секунд вызывает action, а если задан end, то вызывает его через duration секунд
     /// </summary>
     protected void Repeat(float interval, Action action, float duration = 0f, Action end = null)

@@ -1,5 +1,8 @@
 using UnityEngine;
 
+/// <summary>
+/// С шансом ApplyingChange выстрел толкает игрока в случайную сторону с силой до RecoilForce
+/// </summary>
 [CreateAssetMenu(fileName = "RandomRecoilMutator", menuName = "Scriptable Objects/Mutators/RandomRecoilMutator")]
 public class RandomRecoilMutator : MutatorBase
 {

@@ -1,5 +1,8 @@
 using UnityEngine;
 
+/// <summary>
+/// Каждый выстрел толкает игрока назад с силой Force
+/// </summary>
 [CreateAssetMenu(fileName = "StrongRecoilMutator", menuName = "Scriptable Objects/Mutators/StrongRecoilMutator")]
 public class StrongRecoilMutator : MutatorBase
 {

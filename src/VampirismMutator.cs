@@ -1,5 +1,8 @@
 using UnityEngine;
 
+/// <summary>
+/// Убийство врага с шансом ApplyingChance лечит игрока на HealValue
+/// </summary>
 [CreateAssetMenu(fileName = "VampirismMutator", menuName = "Scriptable Objects/Mutators/VampirismMutator")]
 public class VampirismMutator : MutatorBase
 {
