@@ -223,7 +223,7 @@ public class GameManager : MonoBehaviour
         previousScoreRequirement = ScoreRequirenment;
         
         // Инкрементим уровень
-        ScoreLevel++;
+        var level = ++ScoreLevel;
         // currentLevel changes before the event fires, so listeners read the new level's data.
         currentLevel = levels.Get(ScoreLevel);
         
@@ -249,7 +249,7 @@ public class GameManager : MonoBehaviour
         // This is raised after the score subtraction, so in a chain the inner call runs first.
         // With requirements 100 then 150, a score of 260 and no cards available, listeners get
         // level 3 with score 10, then level 2, and both see level 3 data.
-        OnScoreLevelChanged?.Invoke(ScoreLevel);
+        OnScoreLevelChanged?.Invoke(level);
     }
     
     /// <summary>
