@@ -31,7 +31,7 @@ public class DataTests
 
         animator.PlayAnimation("Die");
         Assert.Equal("die_0", sprite.sprite.name);
-        Host.Run(0.5f);
+        Host.Run(0.4f);
         Assert.Equal("die_1", sprite.sprite.name);
         animator.PlayAnimation("Fly");
         Assert.Equal("Die", animator.GetCurrentAnimation());
