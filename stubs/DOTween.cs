@@ -125,6 +125,14 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
+        // A float tween: reads its start with get at the first update, then sets the eased value.
+        static Tweener To(UnityEngine.Object target, float duration, Func<float> get, Action<float> set, float endValue)
+            => new Tweener(target, duration, () =>
+            {
+                float from = get();
+                return p => set(from + (endValue - from) * p);
+            });
+
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
             => new Tweener(target, duration, () =>
             {
@@ -133,11 +141,8 @@ namespace DG.Tweening
             });
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
-            => new Tweener(target, duration, () =>
-            {
-                Vector3 from = target.localPosition;
-                return p => target.localPosition = new Vector3(from.x, from.y + (endValue - from.y) * p, from.z);
-            });
+            => To(target, duration, () => target.localPosition.y,
+                y => target.localPosition = new Vector3(target.localPosition.x, y, target.localPosition.z), endValue);
 
         public static Tweener DOColor(this SpriteRenderer target, Color endValue, float duration)
             => new Tweener(target, duration, () =>
@@ -147,24 +152,13 @@ namespace DG.Tweening
             });
 
         public static Tweener DOFade(this Graphic target, float endValue, float duration)
-            => new Tweener(target, duration, () =>
-            {
-                float from = target.color.a;
-                return p => target.color = new Color(target.color.r, target.color.g, target.color.b, from + (endValue - from) * p);
-            });
+            => To(target, duration, () => target.color.a,
+                a => target.color = new Color(target.color.r, target.color.g, target.color.b, a), endValue);
 
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
-            => new Tweener(target, duration, () =>
-            {
-                float from = target.alpha;
-                return p => target.alpha = from + (endValue - from) * p;
-            });
+            => To(target, duration, () => target.alpha, a => target.alpha = a, endValue);
 
         public static Tweener DOValue(this Slider target, float endValue, float duration)
-            => new Tweener(target, duration, () =>
-            {
-                float from = target.value;
-                return p => target.value = from + (endValue - from) * p;
-            });
+            => To(target, duration, () => target.value, v => target.value = v, endValue);
     }
 }
