@@ -73,21 +73,16 @@ public class Script
         {
             var p = o.transform.position;
             var line = $"{o.name} ({p.x:0.00}, {p.y:0.00})";
-            foreach (var c in o.GetComponentsForShow())
-                line += " " + c;
-            output.WriteLine(line);
+            output.WriteLine(string.Join(" ", Shown(o).Prepend(line)));
         }
         output.WriteLine("clips: " + string.Join(", ", Host.ClipsPlayed));
         Host.ClipsPlayed.Clear();
     }
-}
 
-static class ShowExtensions
-{
     static string F(float v) => v.ToString("0.00", CultureInfo.InvariantCulture);
 
-    /// <summary>What each component of the object shows on screen.</summary>
-    public static string[] GetComponentsForShow(this GameObject o)
+    /// <summary>What the object's components show on screen.</summary>
+    static string[] Shown(GameObject o)
     {
         var shown = new System.Collections.Generic.List<string>();
         if (o.GetComponent<SpriteRenderer>() is SpriteRenderer r && r.enabled)
