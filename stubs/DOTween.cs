@@ -1,7 +1,8 @@
 // Stand-in for DOTween (DG.Tweening) and its UI/TextMeshPro shortcuts. Tweens run as DOTween runs
 // them: they autoplay, update once a frame in creation order, read their start value at their first
 // update (a zero-duration tween lands then), ease OutQuad, run on unscaled time after SetUpdate(true),
-// call OnComplete when done, and Kill stops one without it. A tween appended to a Sequence is run by it.
+// call OnComplete when done (an error there is logged, as safe mode does), and Kill stops one without
+// it. A tween appended to a Sequence is run by it.
 using System;
 using System.Collections.Generic;
 using TMPro;
@@ -30,7 +31,9 @@ namespace DG.Tweening
             if (elapsed >= duration)
             {
                 done = true;
-                onComplete?.Invoke();
+                // Safe mode: an error in a callback is logged and the tweens go on.
+                try { onComplete?.Invoke(); }
+                catch (Exception e) { Host.LogException(e); }
             }
         }
     }

@@ -34,13 +34,15 @@ public class SceneFlowTests
         var player = P;
         GM.ScoreValue += 30;
         Do("wait 1", "click Card1");
+        Mutator<DoubleShotMutator>().Apply();
+        Do("press Attack", "wait 0.02");
         P.Damage(1000);
         Do("wait 0.02");
         Assert.False(player.gameObject.activeSelf);
         Assert.Equal(1, Clips("PlayerDeath"));
         Assert.NotNull(Find("GameOver"));
 
-        Do("click Restart", "wait 0.04");
+        Do("click Restart", "wait 0.3");
         Assert.NotSame(player, P);
         Assert.True(P.gameObject.activeInHierarchy);
         Assert.Equal(1, GM.ScoreLevel);
