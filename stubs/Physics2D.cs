@@ -149,13 +149,14 @@ namespace UnityEngine
             }
 
             var all = Colliders();
+            var bodies = all.Select(c => c.attachedRigidbody).ToList();
             var now = new HashSet<(Collider2D, Collider2D)>();
             var began = new List<(Collider2D, Collider2D)>();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
                 {
                     Collider2D a = all[i], b = all[j];
-                    Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    Rigidbody2D ra = bodies[i], rb = bodies[j];
                     if ((ra == null && rb == null) || ra == rb || ignored[a.gameObject.layer, b.gameObject.layer] || !a.Overlaps(b)) continue;
                     now.Add((a, b));
                     if (!touching.Contains((a, b))) began.Add((a, b));
