@@ -35,7 +35,7 @@ namespace UnityEngine
 
         internal bool Overlaps(Collider2D other)
         {
-            if (this is CircleCollider2D) return other.Closest(Center).Distance(Center) < Extent;
+            if (this is CircleCollider2D) return Vector2.Distance(other.Closest(Center), Center) < Extent;
             if (other is CircleCollider2D) return other.Overlaps(this);
             var a = (BoxCollider2D)this; var b = (BoxCollider2D)other;
             Vector2 d = a.Center - b.Center, ha = a.Half, hb = b.Half;
@@ -230,11 +230,6 @@ namespace UnityEngine
             => OverlapCircleAll(point, radius, layerMask).FirstOrDefault();
 
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = AllLayers)
-            => Colliders().Where(c => OnMask(c, layerMask) && c.Closest(point).Distance(point) <= radius).ToArray();
-    }
-
-    static class VectorDistance
-    {
-        internal static float Distance(this Vector2 a, Vector2 b) => (a - b).magnitude;
+            => Colliders().Where(c => OnMask(c, layerMask) && Vector2.Distance(c.Closest(point), point) <= radius).ToArray();
     }
 }
