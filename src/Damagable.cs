@@ -24,6 +24,7 @@ public class Damagable : MonoBehaviour
     protected bool isInvulnerable;
 
     Tween damageTween;
+    Coroutine cooldownCoroutine;
 
     protected virtual void Awake()
     {
@@ -88,13 +89,14 @@ public class Damagable : MonoBehaviour
         }
         else
         {
-            // StopAllCoroutines cancels the previous cooldown, along with any other coroutine on
-            // this object, so the invulnerability window restarts from this hit.
-            StopAllCoroutines();
+            // Only the previous cooldown is cancelled, so the invulnerability window restarts from
+            // this hit while the object's other coroutines go on.
+            if (cooldownCoroutine != null)
+                StopCoroutine(cooldownCoroutine);
             Animate();
 
             isInvulnerable = true;
-            StartCoroutine(CooldownCoroutine());
+            cooldownCoroutine = StartCoroutine(CooldownCoroutine());
         }
     }
 

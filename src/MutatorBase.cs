@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// Мутатор из карты улучшений: описание на карте и применение при выборе карты.
-/// Периодические эффекты идут корутиной на GameManager: урон по игроку останавливает все его корутины.
+/// Периодические эффекты идут корутиной на GameManager.
 /// </summary>
 public abstract class MutatorBase : ScriptableObject
 {

@@ -128,6 +128,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
         public void StopAllCoroutines() => Host.StopCoroutines(this);
+        public void StopCoroutine(Coroutine routine) => Host.StopCoroutine(routine);
     }
 
     public sealed class Coroutine

@@ -35,10 +35,15 @@ public class PlayerTests
         Do("wait 1");
         P.Damage(10);
         Assert.Equal(health - 10, Health(P));
+        Do("press Dash", "wait 0.6");
+        P.Damage(10);
+        Assert.Equal(health - 20, Health(P));
+        Do("wait 1", "press Dash", "wait 0.1");
+        Assert.InRange(P.transform.position.x, 5.9f, 6.1f);
 
         P.InvertControl = true;
         Do("move 1 0", "wait 0.5");
-        Assert.True(P.transform.position.x < 0.5f);
+        Assert.True(P.transform.position.x < 4.5f);
     }
 
     static GameObject[] Bullets() => All("PlayerBullet(Clone)").ToArray();
