@@ -137,8 +137,12 @@ public class Weapon : MonoBehaviour
             
             if (hit.collider == null)
             {
-                // Bullets fly along the weapon's current facing, not toward this point. The point
-                // only sets the strong recoil direction, and this call is not limited by fireRate.
+                // The weapon turns to the enemy as RotateAndMove turns it to the cursor, so the
+                // bullet flies from firePoint at the enemy; Update turns it back to the cursor on
+                // the next frame. This call is not limited by fireRate.
+                Vector2 toEnemy = ((Vector2)(closestEnemy.transform.position - playerTransform.position)).normalized;
+                transform.position = (Vector2)playerTransform.position + toEnemy * distanceFromPlayer;
+                transform.rotation = Quaternion.Euler(0, 0, Mathf.Atan2(toEnemy.y, toEnemy.x) * Mathf.Rad2Deg);
                 Shoot(closestEnemy.transform.position);
             }
         }
