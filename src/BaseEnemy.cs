@@ -39,13 +39,14 @@ public class BaseEnemy : Damagable
         lastSeenPosition = transform.position;
         moveSpeed = Random.Range(minSpeed, maxSpeed);
 
-        // Damage and max health are scaled once, at Start. Enemies already alive keep their values
-        // when the level changes.
+        // Damage, health and max health are scaled once, at Start. Enemies already alive keep their
+        // values when the level changes.
         levelData = gameManager.GetCurrentLevel();
         if (levelData != null)
         {
             damage *= levelData.damageMultiplier;
             maxHealth *= levelData.maxHealthMultiplier;
+            healthPoints *= levelData.maxHealthMultiplier;
         }
 
         StartCoroutine(PlayElectricitySound());

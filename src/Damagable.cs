@@ -15,7 +15,7 @@ public class Damagable : MonoBehaviour
     public event Action<ChangePayload> OnChanged;
     public event Action OnBlocked;
 
-    [SerializeField] float healthPoints;
+    [SerializeField] protected float healthPoints;
     [SerializeField] float invulnerabilityDuration;
     [SerializeField] float healDropChance = 0.15f;
     [SerializeField] protected SpriteRenderer spriteRenderer;

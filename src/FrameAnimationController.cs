@@ -77,9 +77,15 @@ public class FrameAnimationController : MonoBehaviour
             return;
         }
 
-        currentClipIndex = index;
-
         var clip = animations[index];
+        // A clip without frames is not switched to, so the current one keeps playing.
+        if (clip.Frames == null || clip.Frames.Length == 0)
+        {
+            Debug.LogWarning("Нет кадров для анимации!");
+            return;
+        }
+
+        currentClipIndex = index;
         currentClipHash = clip.Name.GetHashCode();
 
         PlayInternal();

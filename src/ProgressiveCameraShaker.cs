@@ -64,7 +64,7 @@ public class ProgressiveCameraShaker : MonoBehaviour
     {
         isShaking = false;
         currentShakeTime = 0f;
-        transform.localPosition = originalPosition;
+        offset.Offset = originalPosition;
     }
 
     [ContextMenu("Test")]

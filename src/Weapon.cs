@@ -133,7 +133,7 @@ public class Weapon : MonoBehaviour
         if (closestEnemy != null)
         {
             Vector3 direction = closestEnemy.transform.position - firePoint.position;
-            RaycastHit2D hit = Physics2D.Raycast(firePoint.position, direction, searchRadius, LayerMask.NameToLayer("Player"));
+            RaycastHit2D hit = Physics2D.Raycast(firePoint.position, direction, searchRadius, LayerMask.GetMask("Player"));
             
             if (hit.collider == null)
             {

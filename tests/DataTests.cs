@@ -14,7 +14,8 @@ public class DataTests
             var go = new GameObject("Animated");
             sprite = go.AddComponent<SpriteRenderer>();
             animator = Build.Add<FrameAnimationController>(go, ("spriteRenderer", sprite),
-                ("animations", new[] { Build.Clip("Walk", Build.Frames("walk", 3)), Build.Clip("Die", Build.Frames("die", 2), false) }));
+                ("animations", new[] { Build.Clip("Walk", Build.Frames("walk", 3)), Build.Clip("Die", Build.Frames("die", 2), false),
+                    Build.Clip("Empty", new Sprite[0]) }));
         });
         Host.LoadScene("Animation");
         Assert.Equal("walk_0", sprite.sprite.name);
@@ -28,6 +29,10 @@ public class DataTests
         animator.Resume();
         Host.Run(0.1f);
         Assert.Equal("walk_1", sprite.sprite.name);
+        animator.PlayAnimation("Empty");
+        Host.Run(0.1f);
+        Assert.Equal("walk_2", sprite.sprite.name);
+        Assert.Equal("Walk", animator.GetCurrentAnimation());
 
         animator.PlayAnimation("Die");
         Assert.Equal("die_0", sprite.sprite.name);

@@ -123,6 +123,9 @@ public class PlayerTests
         weapon.ShootNearestEnemy(8);
         Assert.Empty(Bullets());
         Spawn<MeleeEnemy>("MeleeEnemy", 5, 0);
+        Do("mouse 100 540", "wait 0.02");
+        weapon.ShootNearestEnemy(8);
+        Assert.Empty(Bullets());
         Do("mouse 960 1000", "wait 0.02");
         weapon.ShootNearestEnemy(8);
         Assert.Equal(10f, Assert.Single(Bullets()).GetComponent<Rigidbody2D>().linearVelocity.x, 2);

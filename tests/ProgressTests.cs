@@ -91,6 +91,7 @@ public class ProgressTests
         var melee = Spawn<MeleeEnemy>("MeleeEnemy", 5, 0);
         Do("wait 0.02");
         Assert.Equal(11f, Field<float>(melee, "damage"), 3);
+        Assert.Equal(33f, Health(melee), 3);
     }
 
     [Fact]

@@ -84,7 +84,11 @@ public class SceneFlowTests
         Assert.InRange(back.color.a, 0.3f, 0.9f);
         Assert.Null(Find("Win"));
 
-        Do("wait 3.1");
+        var shaker = Get<ProgressiveCameraShaker>("CinemachineCamera");
+        int frames = 0;
+        for (; Field<bool>(shaker, "isShaking"); frames++) Do("wait 0.02");
+        Assert.Equal(Vector3.zero, Get<Unity.Cinemachine.CinemachineCameraOffset>("CinemachineCamera").Offset);
+        Host.Run(3.1f - frames * Host.FrameTime);
         Assert.Null(Find("MeleeEnemy(Clone)"));
         Assert.NotNull(Find("Win"));
         Do("wait 2.1");
