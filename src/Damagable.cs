@@ -130,8 +130,9 @@ public class Damagable : MonoBehaviour
     {
         // The flash is two 0.05 s steps: to red, then back to the color captured here.
         float duration = ANIMATION_DURATION * 0.25f;
-        // Killing the previous tween stops overlapping hits from fighting over the color.
-        damageTween?.Kill();
+        // Completing the previous tween before killing it puts the color back, so the color captured
+        // below is never a partly red one.
+        damageTween?.Kill(true);
 
         damageTween = DOTween.Sequence()
             .Append(spriteRenderer.DOColor(Color.red, duration))
@@ -168,7 +169,7 @@ public class Damagable : MonoBehaviour
         for (int i = 0; i < count; i++)
         {
             var newCollectable = Instantiate(collectablePrefab,
-                (Vector2)transform.position + new Vector2(0, 0), Quaternion.Euler(new Vector2(0, UnityEngine.Random.Range(0f, 359f))));
+                (Vector2)transform.position + new Vector2(0, 0), Quaternion.Euler(new Vector3(0, 0, UnityEngine.Random.Range(0f, 359f))));
 
             var force = 25f;
 

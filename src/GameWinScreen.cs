@@ -73,6 +73,7 @@ public class GameWinScreen : MonoBehaviour
             // invisible.
             text.DOFade(0, 0);
             cG.DOFade(0f, 0);
+            cG2.DOFade(0f, 0);
 
             // Kill the old sequence first so two sequences don't compete over the same alphas.
             tween?.Kill();

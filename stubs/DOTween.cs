@@ -2,7 +2,7 @@
 // them: they autoplay, update once a frame in creation order, read their start value at their first
 // update (a zero-duration tween lands then), ease OutQuad, run on unscaled time after SetUpdate(true),
 // call OnComplete when done (an error there is logged, as safe mode does), and Kill stops one without
-// it. A tween appended to a Sequence is run by it.
+// it (Kill(true) first completes it). A tween appended to a Sequence is run by it.
 using System;
 using System.Collections.Generic;
 using TMPro;
@@ -123,7 +123,11 @@ namespace DG.Tweening
     public static class TweenExtensions
     {
         public static T Play<T>(this T t) where T : Tween => t;
-        public static void Kill(this Tween t) => t.done = true;
+        public static void Kill(this Tween t, bool complete = false)
+        {
+            if (complete && !t.done) t.Goto(t.duration);
+            t.done = true;
+        }
     }
 
     public static class ShortcutExtensions
