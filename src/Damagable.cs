@@ -52,9 +52,7 @@ public class Damagable : MonoBehaviour
         if (isInvulnerable || (GameManager.Instance && GameManager.Instance.GameIsEnded))
             return;
 
-        bool isPlayer;
-        Player player;
-        isPlayer = TryGetComponent(out player);
+        bool isPlayer = TryGetComponent<Player>(out _);
 
         if (isPlayer && GameManager.Instance != null)
         {
@@ -144,7 +142,7 @@ public class Damagable : MonoBehaviour
     {
         if (Player.Instance)
         {
-            Player.Instance.GetComponent<Player>().TryHeal();
+            Player.Instance.TryHeal();
         }
 
         if (GameManager.Instance == null)
@@ -169,7 +167,7 @@ public class Damagable : MonoBehaviour
         for (int i = 0; i < count; i++)
         {
             var newCollectable = Instantiate(collectablePrefab,
-                (Vector2)transform.position + new Vector2(0, 0), Quaternion.Euler(new Vector3(0, 0, UnityEngine.Random.Range(0f, 359f))));
+                (Vector2)transform.position, Quaternion.Euler(new Vector3(0, 0, UnityEngine.Random.Range(0f, 359f))));
 
             var force = 25f;
 
