@@ -263,10 +263,7 @@ public class Weapon : MonoBehaviour
                 var mutator = GameManager.Instance.IncreaseDamageMutator;
                 if (mutator != null)
                 {
-                    if (bullet.TryGetComponent<Projectile>(out var model))
-                    {
-                        model.SetDamage(mutator.CumulativeDamage);
-                    }   
+                    bullet.SetDamage(mutator.CumulativeDamage);
                     // The mutator's bullet scale is added to the prefab's scale.
                     bullet.transform.localScale += new Vector3(mutator.CumulativeBulletScale, mutator.CumulativeBulletScale, 0);
                 }
