@@ -53,8 +53,7 @@ public class Boss : ShootingEnemy
 
             // Perpendicular to the line to the player, with the sign picking the side, so the boss
             // circles instead of closing in.
-            Vector2 strafeDir = new Vector2(-dirToPlayer.y, dirToPlayer.x) * this.strafeDir;
-            moveDir = strafeDir;
+            moveDir = new Vector2(-dirToPlayer.y, dirToPlayer.x) * strafeDir;
 
             if (strafeTimer <= 0f)
                 isStrafing = false;

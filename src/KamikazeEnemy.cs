@@ -8,11 +8,11 @@ public class KamikazeEnemy : BaseEnemy
         if (isDeath)
             return;
 
-        if (other.TryGetComponent<Player>(out var player))
+        if (other.TryGetComponent<Player>(out _))
         {
             // Deals its damage to the player, then damages itself so the normal death events and
             // drops run. isDeath stops a second trigger from repeating this.
-            this.player.Damage(damage);
+            player.Damage(damage);
             Damage(1000f);
 
             if (AudioManager.Instanse != null)
