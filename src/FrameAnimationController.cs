@@ -28,7 +28,7 @@ public class FrameAnimationController : MonoBehaviour
 
     private void Awake()
     {
-        PlayInternal();
+        PlayInternal(currentClipIndex);
     }
 
     private void Update()
@@ -77,18 +77,11 @@ public class FrameAnimationController : MonoBehaviour
             return;
         }
 
-        var clip = animations[index];
         // A clip without frames is not switched to, so the current one keeps playing.
-        if (clip.Frames == null || clip.Frames.Length == 0)
-        {
-            Debug.LogWarning("Нет кадров для анимации!");
+        if (!PlayInternal(index))
             return;
-        }
 
-        currentClipIndex = index;
-        currentClipHash = clip.Name.GetHashCode();
-
-        PlayInternal();
+        currentClipHash = animations[index].Name.GetHashCode();
     }
 
     public void StopAnimation()
@@ -139,20 +132,22 @@ public class FrameAnimationController : MonoBehaviour
         spriteRenderer.sprite = animations[currentClipIndex].Frames[currentFrame];
     }
 
-    private void PlayInternal()
+    private bool PlayInternal(int index)
     {
-        // Clips without frames are not started, and the previous playback state is kept.
-        if (currentClipIndex < 0 || animations[currentClipIndex].Frames == null || animations[currentClipIndex].Frames.Length == 0)
+        // Clips without frames are not started, and the previous clip and playback state are kept.
+        if (index < 0 || animations[index].Frames == null || animations[index].Frames.Length == 0)
         {
             Debug.LogWarning("Нет кадров для анимации!");
-            return;
+            return false;
         }
 
+        currentClipIndex = index;
         isPlaying = true;
         isPaused = false;
         currentFrame = 0;
         timer = 0f;
 
         spriteRenderer.sprite = animations[currentClipIndex].Frames[0];
+        return true;
     }
 }
